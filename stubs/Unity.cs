@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: only the members the mod and its example host call. Nothing is drawn;
-// objects, components, frames, meshes and textures behave as the mod needs them to.
+// Stand-in for the Unity engine: only the members the mod and its host call. Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,30 +10,24 @@ namespace UnityEngine;
 public class Object
 {
     private static int ids;private int id=++ids;internal bool dead;
-    public virtual string name{get;set;}
-    public int GetInstanceID()=>id;
-    public static implicit operator bool(Object o)=>o!=null&&!o.dead;
+    public virtual string name{get;set;}public int GetInstanceID()=>id;public static implicit operator bool(Object o)=>o!=null&&!o.dead;
     internal virtual Object Copy(){var o=(Object)MemberwiseClone();o.id=++ids;return o;}
     public static T Instantiate<T>(T original)where T:Object{var o=original.Copy();(o as GameObject)?.Call("Awake");return (T)o;}
-    // At once: OnDisable, then OnDestroy, on the behaviours of the object and its children.
     public static void Destroy(Object o)
     {
-        if(o is GameObject g&&g)
+        if(o is Component c)c.gameObject.components.Remove(c);else if(o is GameObject g&&g)
         {
             g.Call("OnDisable");g.Call("OnDestroy");g.transform.parent?.children.Remove(g.transform);
-            foreach(var c in g.GetComponentsInChildren<Component>()){GameObject.all.Remove(c.gameObject);c.dead=c.gameObject.dead=true;}
+            foreach(var part in g.GetComponentsInChildren<Component>()){GameObject.all.Remove(part.gameObject);part.dead=part.gameObject.dead=true;}
         }
-        else if(o is Component c)c.gameObject.components.Remove(c);
         if(o)o.dead=true;
     }
     public static void DestroyImmediate(Object o)=>Destroy(o);
     public static T[] FindObjectsOfType<T>()where T:Object=>GameObject.all.Where(g=>g.activeInHierarchy).SelectMany(g=>g.components.OfType<T>()).ToArray();
-    public static T FindObjectOfType<T>()where T:Object=>FindObjectsOfType<T>().FirstOrDefault();
 }
 public sealed class GameObject:Object
 {
-    internal static readonly List<GameObject> all=new();
-    internal readonly List<Component> components=new();internal bool active=true;
+    internal static readonly List<GameObject> all=new();internal readonly List<Component> components=new();internal bool active=true;
     public Transform transform{get;}
     public GameObject(string name,params Type[] types)
     {
@@ -43,16 +36,10 @@ public sealed class GameObject:Object
     }
     public bool activeInHierarchy=>active&&(transform.parent?.gameObject.activeInHierarchy??true);
     internal void Call(string method){if(activeInHierarchy)foreach(var b in GetComponentsInChildren<MonoBehaviour>())b.Call(method);}
-    public Component AddComponent(Type type)
-    {
-        var c=(Component)Activator.CreateInstance(type);c.gameObject=this;components.Add(c);
-        if(activeInHierarchy)(c as MonoBehaviour)?.Call("Awake");
-        return c;
-    }
+    public Component AddComponent(Type type){var c=(Component)Activator.CreateInstance(type);c.gameObject=this;components.Add(c);if(activeInHierarchy)(c as MonoBehaviour)?.Call("Awake");return c;}
     public T AddComponent<T>()where T:Component=>(T)AddComponent(typeof(T));
     public T GetComponent<T>()=>components.OfType<T>().FirstOrDefault();
     public T[] GetComponentsInChildren<T>()=>components.OfType<T>().Concat(transform.children.SelectMany(t=>t.GetComponentsInChildren<T>())).ToArray();
-    // Names, transforms and component fields are copied; meshes, materials and textures stay shared.
     internal override Object Copy()
     {
         var g=new GameObject(name){active=active};g.transform.localPosition=transform.localPosition;g.transform.localScale=transform.localScale;
@@ -63,32 +50,25 @@ public sealed class GameObject:Object
 }
 public class Component:Object
 {
-    public GameObject gameObject{get;internal set;}
-    public Transform transform=>gameObject.transform;
+    public GameObject gameObject{get;internal set;}public Transform transform=>gameObject.transform;
     public override string name{get=>gameObject.name;set=>gameObject.name=value;}
-    public T GetComponent<T>()=>gameObject.GetComponent<T>();
-    public T[] GetComponentsInChildren<T>()=>gameObject.GetComponentsInChildren<T>();
+    public T GetComponent<T>()=>gameObject.GetComponent<T>();public T[] GetComponentsInChildren<T>()=>gameObject.GetComponentsInChildren<T>();
 }
 public class Transform:Component
 {
-    internal readonly List<Transform> children=new();
-    public Vector3 localPosition,localScale=Vector3.one;
-    public Transform parent{get;private set;}
-    public Vector3 position{get=>parent?parent.position+localPosition:localPosition;set=>localPosition=parent?value-parent.position:value;}
+    internal readonly List<Transform> children=new();public Transform parent{get;private set;}public Vector3 localPosition,localScale=Vector3.one;
+    public Vector3 position{get=>parent?parent.position+localPosition:localPosition;set=>localPosition=value-(parent?parent.position:default);}
     public void SetParent(Transform p,bool worldPositionStays){parent?.children.Remove(this);(parent=p).children.Add(this);}
     public Transform Find(string path)=>path.Split('/').Aggregate(this,(t,n)=>t?.children.FirstOrDefault(c=>c.name==n));
 }
 public class RectTransform:Transform{public Vector2 anchorMin,anchorMax,pivot,anchoredPosition,sizeDelta;}
-public class Behaviour:Component{public bool enabled=true;}
-public class MonoBehaviour:Behaviour
+public class MonoBehaviour:Component
 {
-    internal bool started;
-    internal void Call(string method)=>GetType().GetMethod(method,BindingFlags.Instance|BindingFlags.NonPublic|BindingFlags.Public)?.Invoke(this,null);
+    public bool enabled=true;internal bool started;internal void Call(string method)=>GetType().GetMethod(method,BindingFlags.Instance|BindingFlags.NonPublic|BindingFlags.Public)?.Invoke(this,null);
 }
 public static class Time
 {
     public static float unscaledTime;
-    // One frame: Start once, then Update, on each live behaviour; then the keys pressed for it are let go.
     public static void Frame(float seconds)
     {
         unscaledTime+=seconds;
@@ -100,10 +80,8 @@ public static class Time
         Input.pressed.Clear();
     }
 }
-public enum KeyCode{Escape}
-public static class Input{public static readonly HashSet<KeyCode> pressed=new();public static bool GetKeyDown(KeyCode key)=>pressed.Contains(key);}
-public enum CursorLockMode{None,Locked}
-public static class Cursor{public static bool visible=true;public static CursorLockMode lockState;}
+public enum KeyCode{Escape}public static class Input{public static readonly HashSet<KeyCode> pressed=new();public static bool GetKeyDown(KeyCode key)=>pressed.Contains(key);}
+public enum CursorLockMode{None,Locked}public static class Cursor{public static bool visible=true;public static CursorLockMode lockState;}
 public static class SystemInfo{public static GraphicsDeviceType graphicsDeviceType=GraphicsDeviceType.Vulkan;}
 public static class Mathf{public static int Abs(int v)=>Math.Abs(v);public static float Clamp(float v,float min,float max)=>Math.Clamp(v,min,max);public static int RoundToInt(float f)=>(int)Math.Round(f);}
 public struct Vector2(float x,float y)
@@ -125,7 +103,7 @@ public struct Color(float r,float g,float b,float a=1)
 }
 public static class ColorUtility
 {
-    public static string ToHtmlStringRGB(Color c)=>string.Concat(new[]{c.r,c.g,c.b}.Select(v=>Mathf.RoundToInt(Math.Clamp(v,0,1)*255).ToString("X2")));
+    public static string ToHtmlStringRGB(Color c)=>string.Concat(new[]{c.r,c.g,c.b}.Select(v=>Mathf.RoundToInt(v*255).ToString("X2")));
     public static bool TryParseHtmlString(string s,out Color c)
     {
         int n=0;var ok=s.Length==7&&s[0]=='#'&&int.TryParse(s.Substring(1),NumberStyles.HexNumber,null,out n);
@@ -135,18 +113,15 @@ public static class ColorUtility
 public struct Bounds{public Vector3 center;}
 public sealed class Mesh:Object
 {
-    private List<int[]> parts=new(){new int[0]};
-    public Vector3[] vertices;public Vector2[] uv;
+    private List<int[]> parts=new(){new int[0]};public Vector3[] vertices;public Vector2[] uv;
     public int[] triangles{get=>parts.SelectMany(p=>p).ToArray();set=>parts=new(){value};}
     public int subMeshCount{get=>parts.Count;set{while(parts.Count<value)parts.Add(new int[0]);}}
-    public void SetTriangles(List<int> t,int submesh)=>parts[submesh]=t.ToArray();
-    public int[] GetTriangles(int submesh)=>parts[submesh];
+    public void SetTriangles(List<int> t,int submesh)=>parts[submesh]=t.ToArray();public int[] GetTriangles(int submesh)=>parts[submesh];
     public Bounds bounds{get{float Mid(Func<Vector3,float> f)=>(vertices.Min(f)+vertices.Max(f))/2;return new Bounds{center=new(Mid(v=>v.x),Mid(v=>v.y),Mid(v=>v.z))};}}
     internal override Object Copy(){var m=(Mesh)base.Copy();m.parts=new(parts);return m;}
 }
-public class Shader:Object{public static Shader Find(string name)=>new(){name=name};}
-public class Texture:Object{}
-public sealed class Texture2D(int width,int height):Texture
+public class Shader:Object{public static Shader Find(string name)=>new();}
+public sealed class Texture2D(int width,int height):Object
 {
     internal int width=width,height=height;internal Color[] pixels=new Color[width*height];
     public Color GetPixelBilinear(float u,float v)
@@ -158,38 +133,30 @@ public sealed class Texture2D(int width,int height):Texture
 }
 public static class ImageConversion
 {
-    // Decoded by StbImageSharp; Unity keeps the rows bottom-up.
+    // Unity keeps the rows bottom-up.
     public static bool LoadImage(Texture2D t,byte[] data,bool markNonReadable)
     {
         var image=ImageResult.FromMemory(data,ColorComponents.RedGreenBlueAlpha);var d=image.Data;int w=t.width=image.Width,h=t.height=image.Height;
-        t.pixels=Enumerable.Range(0,w*h).Select(p=>((h-1-p/w)*w+p%w)*4).Select(s=>new Color(d[s]/255f,d[s+1]/255f,d[s+2]/255f,d[s+3]/255f)).ToArray();
-        return true;
+        t.pixels=Enumerable.Range(0,w*h).Select(p=>((h-1-p/w)*w+p%w)*4).Select(s=>new Color(d[s]/255f,d[s+1]/255f,d[s+2]/255f,d[s+3]/255f)).ToArray();return true;
     }
 }
-// Nothing is drawn, so material properties are taken and left unused.
-public class Material(Shader shader):Object
+public class Material:Object
 {
-    public Shader shader=shader;public Texture mainTexture;public bool enableInstancing;
-    public Material(Material source):this(source.shader){name=source.name;mainTexture=source.mainTexture;}
-    public void SetTexture(string name,Texture t){}public void SetColor(string name,Color c){}
+    public Texture2D mainTexture;public bool enableInstancing;
+    public Material(Shader shader){}public Material(Material source){name=source.name;mainTexture=source.mainTexture;}
+    public void SetTexture(string name,Texture2D t){}public void SetColor(string name,Color c){}
 }
 public sealed class MaterialPropertyBlock
 {
-    internal Dictionary<string,Color> colors=new();
-    public void SetColor(string name,Color c)=>colors[name]=c;public Color GetColor(string name)=>colors.GetValueOrDefault(name);
+    internal Dictionary<string,Color> colors=new();public void SetColor(string name,Color c)=>colors[name]=c;public Color GetColor(string name)=>colors.GetValueOrDefault(name);
 }
 public class Renderer:Component
 {
-    private Dictionary<int,Dictionary<string,Color>> blocks;
-    public Material[] sharedMaterials;
+    private Dictionary<int,Dictionary<string,Color>> blocks;public Material[] sharedMaterials;
     public void SetPropertyBlock(MaterialPropertyBlock block,int materialIndex)=>(blocks??=new())[materialIndex]=new(block.colors);
     public void GetPropertyBlock(MaterialPropertyBlock block,int materialIndex)=>block.colors=new(blocks?.GetValueOrDefault(materialIndex)??new());
 }
-public class MeshRenderer:Renderer{}
-public class MeshFilter:Component{public Mesh sharedMesh;}
-public enum LightType{Point}
-public enum LightShadows{None}
-public enum LightRenderMode{Auto}
-public class Light:Behaviour{public LightType type;public LightShadows shadows;public LightRenderMode renderMode;public Color color;public float intensity,range;}
-public class Canvas:Behaviour{}
-public class Sprite:Object{}
+public class MeshRenderer:Renderer{}public class MeshFilter:Component{public Mesh sharedMesh;}
+public enum LightType{Point}public enum LightShadows{None}public enum LightRenderMode{Auto}
+public class Light:MonoBehaviour{public LightType type;public LightShadows shadows;public LightRenderMode renderMode;public Color color;public float intensity,range;}
+public class Canvas:MonoBehaviour{}public class Sprite:Object{}
