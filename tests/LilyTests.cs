@@ -10,7 +10,7 @@ public class LilyTests
     private static string Run(string script){var output=new StringWriter();Host.Run(new StringReader(script),output);return output.ToString();}
     private const string Open="build 2\nframe\nuse\n",Closed="cursor hidden Locked\n",Stored="scale 0.5\npetals RGBA(0.700, 0.450, 1.000, 1.000) emission RGBA(1.050, 0.675, 1.500, 1.500)";
     // Hover, three refusals, then open to save; the remote write waits for the menu.
-    private static readonly string Session=Run("build 2\nremote wg_lily_size 1.5\nframe\nhover\nuse hold\nwalk 0 10\nuse\nwalk 0 0\nward on\nuse\nward off\nuse\nremote wg_lily_glow 4\nframe 3\nshow\nslide Lily size 2\nslide Red 0\nslide Light distance 6\nshow\nhex 00ff00\nshow\nclick Save lily\nframe\nshow");
+    private static readonly string Session=Run("build 2\nframe\nhover\nuse hold\nwalk 0 10\nuse\nwalk 0 0\nward on\nuse\nward off\nremote wg_lily_size 1.5\nuse\nremote wg_lily_glow 4\nframe 3\nshow\nslide Red 0\nslide Light distance 6\nslide Lily size 2\nshow\nhex ffff00\nshow\nclick Save lily\nframe\nshow");
     [Fact]
     public void StartRegistersOnce(){var first=Run("");PrefabManager.VanillaPrefabsAvailable();Assert.Equal(first,Run(""));Assert.Contains("Bud",first);}
     [Fact]
@@ -26,13 +26,13 @@ public class LilyTests
     [Fact]
     public void HoverOffersConfigure()=>Assert.Contains("Arcane Lily Bloom\n[<color=yellow><b>E</b></color>] Configure lily\n",Session);
     [Fact]
-    public void UseOpensMenuFromStoredValues()=>Assert.Contains("Lily size | 150%",Session);
+    public void UseOpensMenuFromStoredValues()=>Assert.Matches("150%.*\ncursor visible None",Session);
     [Fact]
     public void SlidersPreviewAtOnce(){foreach(var part in new[]{"scale 1\npetals RGBA(0.000, 0.450,","Lily size | 200% | Red | 0 |","#0073FF","6.0 m"})Assert.Contains(part,Session);}
     [Fact]
-    public void HexSetsColour()=>Assert.Contains("Red | 0 | Green | 255 | Blue | 0 | COLOR: #00FF00 | #00FF00",Session);
+    public void HexSetsColour()=>Assert.Contains("Red | 255 | Green | 255 | Blue | 0 | COLOR: #FFFF00 | #FFFF00",Session);
     [Fact]
-    public void SaveWritesZdoAndCloses()=>Assert.EndsWith("[wg_lily_r, 0], [wg_lily_g, 1], [wg_lily_b, 0]\n"+Closed,Session);
+    public void SaveWritesZdoAndCloses()=>Assert.EndsWith("[wg_lily_r, 1], [wg_lily_g, 1], [wg_lily_b, 0]\n"+Closed,Session);
     [Fact]
     public void CancelPutsStoredLookAndCursorBack()
     {
@@ -51,7 +51,7 @@ public class LilyTests
     [Fact]
     public void HexRules()=>Assert.Contains("51 | Green | 0 | Blue | 255 | COLOR: #3300FF | #3300FF",Run(Open+"hex #0000FF\nslide Red 0.2\nhex zz\nshow"));
     [Fact]
-    public void RemoteChangeShowsWithinQuarterSecond()=>Assert.Contains("scale 1\n",Run("build 2\nframe\nremote wg_lily_size 2\nframe 3\nshow"));
+    public void RemoteChangeShowsWithinQuarterSecond()=>Assert.Contains("scale 1\n",Run("build 2\nframe 4\nremote wg_lily_size 2\nframe 3\nshow"));
     [Fact]
     public void SyncWaitsWhileEditing()=>Assert.Contains("emission RGBA(1.050, 0.675, 1.500",Session);
     [Fact]
