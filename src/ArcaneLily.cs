@@ -265,10 +265,10 @@ namespace RunicLilyPads
         {
             // Accepts input with or without the leading "#"; an unparsable entry just redisplays
             // the current colour.
-            if(ColorUtility.TryParseHtmlString(value.StartsWith("#")?value:"#"+value,out Color value2))
+            if(ColorUtility.TryParseHtmlString(value.StartsWith("#")?value:"#"+value,out Color parsed))
             {
                 // Alpha is dropped so only RGB is stored.
-                color=new Color(value2.r,value2.g,value2.b);refreshing=true;
+                color=new Color(parsed.r,parsed.g,parsed.b);refreshing=true;
                 // The refreshing flag keeps slider callbacks from calling Tint once per channel;
                 // Tint runs once afterwards.
                 if(red)red.value=color.r;if(green)green.value=color.g;if(blue)blue.value=color.b;
