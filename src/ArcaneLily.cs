@@ -100,8 +100,7 @@ namespace RunicLilyPads
         private void Start()
         {
             view=GetComponent<ZNetView>();visual=transform.Find("lily_visual/floating_lily");
-            var meshes=visual.GetComponentsInChildren<MeshRenderer>();
-            foreach(var mesh in meshes)if(mesh.name.StartsWith("whitelilly_")){flower=mesh;break;}
+            foreach(var mesh in visual.GetComponentsInChildren<MeshRenderer>())if(mesh.name.StartsWith("whitelilly_")){flower=mesh;break;}
             block=new MaterialPropertyBlock();
             // Skips the light when running without a graphics device, so lamp can stay null and
             // every use checks it.
