@@ -220,9 +220,9 @@ namespace RunicLilyPads
             menu.Heading("Only this lily changes. Escape cancels.",64,18,28);
             float y=106;
             menu.Range("Lily size",.25f,2,size,SetSize,SizeText,ref y);
-            menu.Range("Red",0,1,color.r,SetRed,RedText,ref y);red=LastSlider("Red");
-            menu.Range("Green",0,1,color.g,SetGreen,GreenText,ref y);green=LastSlider("Green");
-            menu.Range("Blue",0,1,color.b,SetBlue,BlueText,ref y);blue=LastSlider("Blue");
+            menu.Range("Red",0,1,color.r,SetRed,RedText,ref y);red=FindSlider("Red");
+            menu.Range("Green",0,1,color.g,SetGreen,GreenText,ref y);green=FindSlider("Green");
+            menu.Range("Blue",0,1,color.b,SetBlue,BlueText,ref y);blue=FindSlider("Blue");
             swatch=menu.Heading("COLOR",y,20,30);y+=36;
             MakeHex(y);y+=44;
             menu.Range("Petal glow",0,8,glow,SetGlow,GlowText,ref y);
@@ -236,7 +236,7 @@ namespace RunicLilyPads
             }
             RefreshColor();
         }
-        private Slider LastSlider(string name)
+        private Slider FindSlider(string name)
         {
             // Looks sliders up by label, so each label must stay unique within the menu.
             foreach(var slider in canvas.GetComponentsInChildren<Slider>())if(slider.name==name)return slider;
